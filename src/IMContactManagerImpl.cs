@@ -342,13 +342,12 @@ namespace OCConnector
         {
             lock (this)
             {
-                // The lookup uses the raw URI, so it matches only if the stored email is written
-                // the same way, prefix and case included.
-                Contact result = GetContact(contactUri);
+                // The lookup uses the address without "sip:", the form the emails are stored in.
+                string e = contactUri.ToLower().Replace("sip:", string.Empty);                    
+                Contact result = GetContact(e);
                 if (result == null)
                 {
                     ContactEntry ce = new ContactEntry();
-                    string e = contactUri.ToLower().Replace("sip:", string.Empty);                    
                     ce.id = e;                    
                     ce.email = e;
                     ce.displayName = e;
