@@ -164,22 +164,22 @@ namespace OCConnector
         }
 
         /// <summary>
-        /// The stored URI changes only when a subscriber exists. With no handler, _uri keeps the
-        /// old value and the change is only logged.
+        /// The stored URI changes even when there is no subscriber. With no handler, the change is
+        /// only logged.
         /// </summary>
         public void updateUri(string oldUri, string newUri)
         {
             lock (this)
             {
+                // Assigned before the event is raised, so a handler that reads the URI back
+                // sees newUri.
+                this._uri = newUri;
+
                 if (OnUriChanged != null)
                 {
                     var p = new UriChangedEventDataImpl();
                     p.NewUri = newUri;
                     p.OldUri = oldUri;
-
-                    // Assigned before the event is raised, so a handler that reads the URI back
-                    // sees newUri.
-                    this._uri = newUri;
 
                     OnUriChanged(this, p);
                 }
@@ -191,7 +191,7 @@ namespace OCConnector
         }
 
         /// <summary>
-        /// The data is refreshed even when there is no subscriber, unlike updateUri. Only the
+        /// The data is refreshed even when there is no subscriber, as in updateUri. Only the
         /// notification is skipped.
         /// </summary>
         public void updateInfo(ContactEntry _contact)

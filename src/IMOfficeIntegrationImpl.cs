@@ -105,8 +105,22 @@ namespace OCConnector
 			{
 				case OIInterface.oiInterfaceILyncClient:
                     // Each request for this interface builds a new manager. The earlier manager's
-                    // handlers stay subscribed to the static OCConnectorHandler events, so
-                    // repeated calls add duplicates.
+                    // handlers are taken off the static OCConnectorHandler events first, so
+                    // repeated calls add no duplicates.
+                    if (_cntMgr != null)
+                    {
+                        OCConnectorHandler.SetStatus -= _cntMgr.UpdateContactPresence;
+                        OCConnectorHandler.SetStatusNote -= _cntMgr.UpdateContactPresenceNote;
+                        OCConnectorHandler.RequestAddContact -= _cntMgr.AddContact;
+                        OCConnectorHandler.RequestUpdateContact -= _cntMgr.UpdateContact;
+                        OCConnectorHandler.RequestDeleteContact -= _cntMgr.DeleteContact;
+                        OCConnectorHandler.RequestAddGroup -= _cntMgr.AddGroup;
+                        OCConnectorHandler.RequestUpdateGroup -= _cntMgr.UpdateGroup;
+                        OCConnectorHandler.RequestDeleteGroup -= _cntMgr.DeleteGroup;
+                        OCConnectorHandler.AddCntToGroup -= _cntMgr.AddCntToGroup;
+                        OCConnectorHandler.RemoveCntFromGroup -= _cntMgr.RemoveCntFromGroup;
+                        OCConnectorHandler.ImOnShuttingDown -= (this as IMOfficeIntegration).callShutDown;
+                    }
                     IMGroupCollection groups = new IMGroupCollection();
                     _cntMgr = new IMContactManager(groups);
 

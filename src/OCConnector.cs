@@ -123,12 +123,12 @@ namespace OCConnector
         }
 
         /// <summary>
-        /// Only raises the shutdown event. The COM registration made in the constructor is not
-        /// revoked here.
+        /// Raises the shutdown event, then revokes the COM registration made in the constructor.
         /// </summary>
         public void ShutDown() {
             if (ImOnShuttingDown != null)
                 ImOnShuttingDown();
+            _regServices.UnregisterTypeForComClients(_dwCookieType);
         }
 
         /// <summary>
@@ -557,9 +557,9 @@ namespace OCConnector
             object[] _contextDatas
         ) {
             // Only the first participant URI is looked up; further participants are ignored. An
-            // empty array throws IndexOutOfRangeException. The result can be null when no contact
-            // matches, and the chat and video branches then dereference it, while the audio branch
-            // resolves the raw URI instead.
+            // empty array throws IndexOutOfRangeException. The result is never null: an address
+            // that matches no contact gives a throwaway contact, id = address without "sip:",
+            // while the audio branch resolves the raw URI instead.
             IMContact c = _cntMgr.GetContactByUri(_participantUris[0]) as IMContact;
             // Writes to the console, not through the trace event, so this line does not appear in
             // host logs.

@@ -1,7 +1,8 @@
 // Stand-in for the COM runtime's class registration and activation, which .NET 10 does not have
 // and this machine does not run: RegisterTypeForComClients records a class in a process-wide class
-// table under the CLSID of its Guid attribute, and ComActivator.CreateInstance stands in for the
-// activation by CLSID that a COM client such as Office makes.
+// table under a new cookie, UnregisterTypeForComClients revokes it by that cookie, and
+// ComActivator.CreateInstance stands in for the activation by CLSID (the class's Guid attribute)
+// that a COM client such as Office makes.
 using System.Collections.Generic;
 
 namespace System.Runtime.InteropServices
@@ -11,7 +12,7 @@ namespace System.Runtime.InteropServices
 
     public class RegistrationServices
     {
-        internal static readonly Dictionary<Guid, Type> ClassTable = new Dictionary<Guid, Type>();
+        internal static readonly Dictionary<int, Type> ClassTable = new Dictionary<int, Type>();
         private static int _lastCookie;
 
         /// <summary>
@@ -21,9 +22,15 @@ namespace System.Runtime.InteropServices
         {
             lock (ClassTable)
             {
-                ClassTable[type.GUID] = type;
-                return ++_lastCookie;
+                ClassTable[++_lastCookie] = type;
+                return _lastCookie;
             }
+        }
+
+        public void UnregisterTypeForComClients(int cookie)
+        {
+            lock (ClassTable)
+                ClassTable.Remove(cookie);
         }
     }
 
@@ -37,13 +44,13 @@ namespace System.Runtime.InteropServices
         /// </summary>
         public static object CreateInstance(Guid clsid)
         {
-            Type type;
             lock (RegistrationServices.ClassTable)
             {
-                if (!RegistrationServices.ClassTable.TryGetValue(clsid, out type))
-                    throw new COMException("Class not registered", REGDB_E_CLASSNOTREG);
+                foreach (Type type in RegistrationServices.ClassTable.Values)
+                    if (type.GUID == clsid)
+                        return Activator.CreateInstance(type);
             }
-            return Activator.CreateInstance(type);
+            throw new COMException("Class not registered", REGDB_E_CLASSNOTREG);
         }
     }
 }

@@ -12,8 +12,8 @@ namespace OCConnector.Tests
 {
     /// <summary>
     /// Plays the chat program for one test and Office's side of the sign-in. The handler's events
-    /// are static and every manager signed in before stays subscribed, so each test removes its own
-    /// handlers and uses ids, group ids and emails of its own (prefix P).
+    /// are static and every Office signed in before keeps its manager subscribed, so each test
+    /// removes its own handlers and uses ids, group ids and emails of its own (prefix P).
     /// </summary>
     public abstract class ConnectorTest : IDisposable
     {

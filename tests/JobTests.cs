@@ -72,10 +72,15 @@ namespace OCConnector.Tests
         [Fact]
         public void J5_StatusAndNoteChangesReachOffice()
         {
-            List<ContactInformationType[]> changes = Watch((IMContact)SignIn().ContactManager.GetContactByUri("sip:" + Ann.email));
+            IMContact ann = (IMContact)SignIn().ContactManager.GetContactByUri("sip:" + Ann.email);
+            List<ContactInformationType[]> changes = Watch(ann);
             Handler.SetStatusCall(Ann.id);
             Handler.SetStatusNoteCall(Ann.id);
             Assert.Equal(new[] { new[] { Subject, Availability, MachineAddress }, new[] { FullPresenceNote, ShortPresenceNote } }, changes);
+
+            // A new URI is kept before Office subscribes to OnUriChanged.
+            ann.updateUri("sip:" + Ann.email, "sip:" + P + "anna@example.org");
+            Assert.Equal("sip:" + P + "anna@example.org", ann.Uri);
         }
 
         [Fact]
