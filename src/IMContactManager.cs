@@ -47,7 +47,7 @@ namespace OCConnector
                 ed.Group = group;
                 if (OnGroupAdded != null)
                 {
-                    OnGroupAdded(this as ContactManager, ed);
+                    OnGroupAdded(this, ed);
                 }
             }            
         }
@@ -59,7 +59,7 @@ namespace OCConnector
                 ed.Group = group;
                 if (OnGroupRemoved != null)
                 {
-                    OnGroupRemoved(this as ContactManager, ed);
+                    OnGroupRemoved(this, ed);
                 }
             }            
         }

@@ -70,7 +70,7 @@ namespace OCConnector
         public virtual int IndexOf(Group group)
         {
             for (int i = 0; i < _groups.Count; i++)
-                if (((IGroup)_groups[i]).Id == ((IGroup)group).Id)
+                if (_groups[i].Id == group.Id)
                     return i;
             return -1;
         }
