@@ -82,7 +82,7 @@ namespace OCConnector
         protected PresenceInfo resolveCurrentPresence()
         {
             Client_Presence _currentPresence = OCConnectorHandler.RequestGetStatusCall(this.Id);
-            if (this._presenceMapping.ContainsKey(_currentPresence) == true)
+            if (this._presenceMapping.ContainsKey(_currentPresence))
             {
                 return this._presenceMapping[_currentPresence];
             }
@@ -180,14 +180,11 @@ namespace OCConnector
                         return "";
                     case ContactInformationType.ucPresenceCustomCity:
                         // Reports the local machine's standard time zone name, not the contact's.
-                        System.TimeZone _timeZone = System.TimeZone.CurrentTimeZone;
-                        return _timeZone.StandardName;
+                        return System.TimeZone.CurrentTimeZone.StandardName;
                     case ContactInformationType.ucPresenceCustomCountryCode:
                         // Offset of the local machine from UTC in minutes, as a string, e.g. UTC+2
                         // gives "120" and UTC-5 gives "-300".
-                        System.TimeSpan ts = System.TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.Now);
-                        String offset = ts.TotalMinutes.ToString();
-                        return offset;
+                        return System.TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.Now).TotalMinutes.ToString();
                     case ContactInformationType.ucPresenceCustomPostalCode:
                     case ContactInformationType.ucPresenceCustomTimeZone:
                         return "";
@@ -197,12 +194,9 @@ namespace OCConnector
                     case ContactInformationType.ucPresenceLastHeartbeat:
                         // The heartbeat is always reported 16 minutes ahead of the current local
                         // time.
-                        System.DateTime _now = System.DateTime.Now;
-                        _now = _now.AddMinutes(16);
-                        return _now;
+                        return System.DateTime.Now.AddMinutes(16);
                     case ContactInformationType.ucPresenceDisplayName:
-                        string dName = this.DisplayName;
-                        return dName;
+                        return this.DisplayName;
                     // Single-element array holding the email address.
                     case (ContactInformationType)eLyncCompatibilities.ucPresenceInstantMessageAddresses:
                         List<String> _ims = new List<String>();
@@ -230,8 +224,7 @@ namespace OCConnector
                     case ContactInformationType.ucPresenceActivity:
                         return this.resolveCurrentPresence().Description;
                     case ContactInformationType.ucPresencePreferredName:
-                        string _displayName = this.DisplayName;
-                        return _displayName;
+                        return this.DisplayName;
                     case ContactInformationType.ucPresenceAutograph:
                         return "";
                     case ContactInformationType.ucPresenceIdentityInformation:
@@ -244,9 +237,7 @@ namespace OCConnector
                         return ContactCalendarState.ucContactCalenderStateFreeUnknown;
                     case ContactInformationType.ucPresenceNextCalendarStateChangeTime:
                         // The next calendar change is always reported 7 minutes ahead.
-                        System.DateTime _n = System.DateTime.Now;
-                        _n = _n.AddMinutes(7);
-                        return _n;
+                        return System.DateTime.Now.AddMinutes(7);
                     case ContactInformationType.ucPresenceWorkforceID:
                         List<String> _wIds = new List<String>();
                         _wIds.Add(Email);

@@ -106,8 +106,7 @@ namespace OCConnector
 
             _contacts.Add(contact);
             (this as IMCustomGroup).AddContactNtf(contact);
-			IMAsynchronousOp op = new IMAsynchronousOp();
-			return op;
+			return new IMAsynchronousOp();
 		}
 
         /// <summary>

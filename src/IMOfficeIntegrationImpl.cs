@@ -59,7 +59,6 @@ namespace OCConnector
             IMCustomGroup valGrp;
             foreach (String id in groups)
             {
-                valGrp = null;
                 if (totalGroups.GetGroupById(id, out valGrp))
                 {
                     coll.Add(valGrp);
