@@ -113,11 +113,11 @@ namespace OCConnector
 
             if (OnContactInformationChanged != null)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("tmpCall OnContactInformationChanged is not NULL"));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "tmpCall OnContactInformationChanged is not NULL");
             }
             else
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("tmpCall OnContactInformationChanged IS NULL"));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "tmpCall OnContactInformationChanged IS NULL");
             }
         }
 		 

@@ -56,13 +56,13 @@ namespace OCConnector
         /// </summary>
         public virtual ContactInformationType GetKeyAt(int _index)
         {
-            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, String.Format("IMContactInformationDict::GetKeyAt"));
+            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "IMContactInformationDict::GetKeyAt");
             throw new NotImplementedException();
         }
 
         public virtual object GetValueAt(int _index)
         {
-            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, String.Format("IMContactInformationDict::GetValueAt"));
+            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "IMContactInformationDict::GetValueAt");
             throw new NotImplementedException();
         }
 

@@ -72,16 +72,16 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresence info, contactId={0}", new Object[] { contactId }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresence info, contactId={0}", contactId));
                 IMContact cnt = GetContactById(contactId) as IMContact;
                 if (cnt != null)
                 {
-                    OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresence info, contact found with Id={0}", new Object[] { cnt.Id }));
+                    OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresence info, contact found with Id={0}", cnt.Id));
                     cnt.updateLocalPresence();
                 }
                 else
                 {
-                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("UpdateContactPresence error, contact not found"));
+                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "UpdateContactPresence error, contact not found");
                 }
             }            
         }
@@ -89,16 +89,16 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresenceNote info, contactId={0}", new Object[] { contactId }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresenceNote info, contactId={0}", contactId));
                 IMContact cnt = GetContactById(contactId) as IMContact;
                 if (cnt != null)
                 {
-                    OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresenceNote info, contact found with Id={0}", new Object[] { cnt.Id }));
+                    OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresenceNote info, contact found with Id={0}", cnt.Id));
                     cnt.updateLocalPresenceNote();
                 }
                 else
                 {
-                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("UpdateContactPresenceNote error, contact not found"));
+                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "UpdateContactPresenceNote error, contact not found");
                 }
             }            
         }       

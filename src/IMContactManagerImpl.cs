@@ -86,7 +86,7 @@ namespace OCConnector
                 if (g.TryGetContactbyId(contactId, out contact))
                 {
                     OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContactPresence info, contact found with Id={0}, groupId={1}",
-                        new Object[] { contactId,  g.Id }));
+                        contactId, g.Id));
                         break;
                 }
             return contact;
@@ -118,7 +118,7 @@ namespace OCConnector
                     if (g.Id == gid)
                     {
                         OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddContactImpl info, contact, id={0}, added to group, groupId={1}",
-                            new Object[] { contact.id, gid }));
+                            contact.id, gid));
                         g.AddContact(c, null, null);
                     }
         }
@@ -161,7 +161,7 @@ namespace OCConnector
                 if(_groups.GetGroupById(gid, out group))
                 {
                     OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddContactImpl info, contact, id={0}, added to group, groupId={1}",
-                        new Object[] { contact.id, gid }));
+                        contact.id, gid));
                     group.AddContact(cnt, null, null);
                 }
             }     
@@ -174,7 +174,7 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddContact info, try to add contact, id={0}", new Object[] { contact.id } ));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddContact info, try to add contact, id={0}", contact.id));
                 Contact c = GetContactById(contact.id);
                 if (c != null)
                     UpdateContactImpl(contact);
@@ -186,7 +186,7 @@ namespace OCConnector
                     else
                     {
                         throw new Exception( string.Format("Contact with email={0} already exists with id={1}",
-							new Object[] {contact.email, GetContact(contact.email).Id}));
+							contact.email, GetContact(contact.email).Id));
                     }
            }
         }
@@ -198,7 +198,7 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContact info, try to update contact, id={0}", new Object[] { contact.id }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateContact info, try to update contact, id={0}", contact.id));
                 Contact c = GetContactById(contact.id);
                 if (c != null)
                     UpdateContactImpl(contact);
@@ -217,7 +217,7 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("DeleteContact info, try to delete contact, id={0}", new Object[] { contactId }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("DeleteContact info, try to delete contact, id={0}", contactId));
                 foreach (IMCustomGroup g in _groups)
                     g.RemoveContactById(contactId);
             }
@@ -225,7 +225,7 @@ namespace OCConnector
         private void AddCntToGroupImpl(IMContact contact, string groupId)
         {
             OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddCntToGroupImpl info, try to add contact to group, id={0}, to groupId={1}",
-                new Object[] { contact.Id, groupId }));
+                contact.Id, groupId));
             IMCustomGroup group;
             if (_groups.GetGroupById(groupId, out group))
             {
@@ -234,7 +234,7 @@ namespace OCConnector
             else
             {
                 OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("AddCntToGroupImpl error, unable to add contact to group, id={0}, to groupId={1}",
-                new Object[] { contact.Id, groupId }));
+                contact.Id, groupId));
             }
         }
         /// <summary>
@@ -246,7 +246,7 @@ namespace OCConnector
             lock (this)
             {
                 OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddCntToGroup info, try to add contact to group, id={0}, to groupId={1}",
-                    new Object[] {contactId, groupId }));
+                    contactId, groupId));
                 foreach (IMCustomGroup g in _groups)
                 {
                     if (g.Id == groupId)
@@ -265,7 +265,7 @@ namespace OCConnector
             lock (this)
             {
                 OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("RemoveCntFromGroup info, try to remove contact, id={0}, to groupId={1}",
-                    new Object[] { contactId, groupId }));
+                    contactId, groupId));
                 foreach (IMCustomGroup g in _groups)
                 {
                     if (g.Id == groupId)
@@ -282,7 +282,7 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddGroup info, add group={0}", new Object[] { group.id }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("AddGroup info, add group={0}", group.id));
                 // The cast only succeeds because the concrete type is IMContactManager; on a bare
                 // IMContactManagerImpl cm would be null.
                 IMContactManager cm = this as IMContactManager;
@@ -297,7 +297,7 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateGroup info, update group={0}", new Object[] { gr.id }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("UpdateGroup info, update group={0}", gr.id));
                 bool found = false;
                 // Every group sharing the id is renamed, not just the first.
                 foreach (IMCustomGroup g in _groups)
@@ -307,7 +307,7 @@ namespace OCConnector
                         found = true;
                     }
                 if (!found)
-                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("UpdateGroup error, group not found id=={0}", new Object[] { gr.id }));
+                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("UpdateGroup error, group not found id=={0}", gr.id));
                 OCConnectorHandler.RequestTraceCall(eLogLevel.Info, "ContactManager::UpdateGroup END");
             }            
         }
@@ -315,7 +315,7 @@ namespace OCConnector
         {
             lock (this)
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("DeleteGroup info, delete group={0}", new Object[] { groupId }));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Info, string.Format("DeleteGroup info, delete group={0}", groupId));
                 bool found = false;
                 // Removing during the loop works because the enumerator walks a copied array, not
                 // the live list.
@@ -330,7 +330,7 @@ namespace OCConnector
                         found = true;
                     }
                 if (!found)
-                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("DeleteGroup error, group not found id={0}", new Object[] { groupId }));
+                    OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("DeleteGroup error, group not found id={0}", groupId));
             }                       
         }
 

@@ -48,13 +48,13 @@ namespace OCConnector
 
         public ContactSetting GetKeyAt(int _index)
         {
-            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, String.Format("IMContactSettingDict::GetKeyAt"));
+            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "IMContactSettingDict::GetKeyAt");
             throw new NotImplementedException();
         }
 
         public object GetValueAt(int _index)
         {
-            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, String.Format("IMContactSettingDict::GetValueAt"));
+            OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "IMContactSettingDict::GetValueAt");
             throw new NotImplementedException();
         }
 

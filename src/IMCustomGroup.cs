@@ -151,7 +151,7 @@ namespace OCConnector
             }
             else
             {
-                OCConnectorHandler.RequestTraceCall(eLogLevel.Error, String.Format("RenameGroupNtf error, callback is null"));
+                OCConnectorHandler.RequestTraceCall(eLogLevel.Error, "RenameGroupNtf error, callback is null");
             }
         }
 	}
